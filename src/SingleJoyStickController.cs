@@ -65,11 +65,12 @@ public class SingleJoyStickController : MonoBehaviour
         {
             return;
         }
-        // Handlers attach only when a joystick is found; OnDisable detaches the same three so
+        // Handlers attach only when a joystick is found; OnDisable detaches the same four so
         // re-enabling does not add duplicates.
         joystick.JoystickMovedEvent += OnMove;
         joystick.FingerTouchedEvent += OnFingerTouched;
         joystick.FingerLiftedEvent += OnFingerLifted;
+        joystick.TouchReferenceEvent += OnTouchReference;
 
     }
 
@@ -82,6 +83,7 @@ public class SingleJoyStickController : MonoBehaviour
         joystick.JoystickMovedEvent -= OnMove;
         joystick.FingerTouchedEvent -= OnFingerTouched;
         joystick.FingerLiftedEvent -= OnFingerLifted;
+        joystick.TouchReferenceEvent -= OnTouchReference;
     }
 
     void OnMove(Vector3 dragVector)

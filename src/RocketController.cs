@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks a rocket.
+/// </summary>
+public class RocketController : MonoBehaviour
+{
+}
