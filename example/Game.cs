@@ -10,7 +10,7 @@ using UnityEngine;
 public class Game
 {
     public const float frameTime = 0.02f;
-    public GameObject camera, player;
+    public GameObject camera, player, turret;
     public GameObject[] units;
     public Tank3DSoundManager sounds;
 
@@ -56,6 +56,7 @@ public class Game
         rocket.SetActive(false);
 
         player = Tank("Player", "PlayerTank", new Vector3(0f, 0f, -5f), rocket, explosion);
+        turret = player.GetComponent<TankController>().TankTurret;
         player.GetComponent<HealthController>().healthBar = new GameObject("Player Filler").AddComponent<FillerBar>();
         Child(player, "Exhaust").AddComponent<ParticleSystem>();
         GameObject enemy1 = Tank("Enemy1", "EnemyTank", new Vector3(-5f, 0f, 30f), rocket, explosion);
@@ -209,7 +210,7 @@ public class Game
         int rockets = Engine.objects.Count(o => o.activeInHierarchy && o.GetComponent<RocketController>() != null);
         string playing = (sounds.TankFire.isPlaying ? " TankFire" : "") + (sounds.HitExplosion.isPlaying ? " HitExplosion" : "") + (sounds.TankMove.isPlaying ? " TankMove" : "");
         string report = string.Format(CultureInfo.InvariantCulture, "t={0:0.00} player={1} hull={2:0.0} turret={3} camera={4} rockets={5} cash={6} coin={7} sounds=[{8} ]",
-            Time.time, player.transform.position, player.transform.localRotation.eulerAngles.y, player.GetComponent<TankController>().TankTurret.transform.localRotation.eulerAngles,
+            Time.time, player.transform.position, player.transform.localRotation.eulerAngles.y, turret.transform.localRotation.eulerAngles,
             camera.transform.position, rockets, Constants.currentCash, Constants.currentCoin, playing);
         foreach (GameObject unit in units.Where(u => Engine.objects.Contains(u)))
         {

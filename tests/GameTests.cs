@@ -6,7 +6,7 @@ using Xunit;
 public class GameTests
 {
     static GameObject Unit(Game game, string name) => game.units.First(u => u.name == name);
-    static float TurretYaw(Game game) => game.player.GetComponent<TankController>().TankTurret.transform.localRotation.eulerAngles.y;
+    static float TurretYaw(Game game) => game.turret.transform.localRotation.eulerAngles.y;
 
     [Fact]
     public void KeyboardDrivesTurnsAndFires()
@@ -135,7 +135,7 @@ public class GameTests
     public void DriveInvertsWhileTheTurretFacesBackward()
     {
         Game game = new Game("single", RuntimePlatform.Android);
-        game.player.GetComponent<TankController>().TankTurret.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
+        game.turret.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
         game.Frame("touch:1:Began:100:100");
         game.Frame("touch:1:Moved:100:180");
         Assert.True(game.player.transform.position.z < -5f);
