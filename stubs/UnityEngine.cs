@@ -291,13 +291,12 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
-
-        // A perspective projection onto the screen in pixels; z is the depth in front of the camera.
+        // A perspective projection, 60 degrees high, onto the screen in pixels; z is the depth in
+        // front of the camera.
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 view = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float scale = Screen.height / 2f / MathF.Tan(fieldOfView * MathF.PI / 360f);
+            float scale = Screen.height / 2f / MathF.Tan(MathF.PI / 6f);
             return new Vector3(Screen.width / 2f + view.x / view.z * scale, Screen.height / 2f + view.y / view.z * scale, view.z);
         }
     }
