@@ -325,7 +325,6 @@ public class SingleJoyStickController : MonoBehaviour
             {
                 if (!Tank3DGamePlayTutorial.HaltRightRotation)
                 {
-                    float t = Mathf.Clamp(dragTouchVector.x / (Screen.width / 4f), 0, 1);
                     Tank.turnTurretRight(1f);
                 }
             }
@@ -333,7 +332,6 @@ public class SingleJoyStickController : MonoBehaviour
             {
                 if (!Tank3DGamePlayTutorial.HaltLeftRotation)
                 {
-                    float t = Mathf.Clamp(dragTouchVector.x / (Screen.width / 4f), -1, 0);
                     Tank.turnTurretLeft(1f);
                 }
             }
@@ -343,12 +341,10 @@ public class SingleJoyStickController : MonoBehaviour
         {
             if (dragTouchVector.y > 0)
             {
-                float t = Mathf.Clamp(dragTouchVector.y / (Screen.height / 2f), 0, 1);
                 Tank.turnTurretUp();
             }
             else
             {
-                float t = Mathf.Clamp(dragTouchVector.y / (Screen.height / 2f), -1, 0);
                 Tank.turnTurretDown();
             }
 
