@@ -130,7 +130,7 @@ public class SingleJoyStickController : MonoBehaviour
             }
         }
         //For sound
-        if (lastVal == DragVector.y && lastVal < touchForce && lastVal > -0.1f)
+        if (lastVal == DragVector.y && lastVal < touchForce && lastVal > -touchForce)
         {
             soundManager.TankMove.volume = Mathf.Lerp(soundManager.TankMove.volume, 0f, Time.deltaTime);
         }
