@@ -290,9 +290,9 @@ public class SingleJoyStickController : MonoBehaviour
                     }
                     if (myFingerId != -1)
                     {
-                        // FindMyFingerId gives -1 when the finger is gone, and GetTouch(-1) would
+                        // FindMyFingerIndex gives -1 when the finger is gone, and GetTouch(-1) would
                         // fail.
-                        Vector3 lastPos = Input.GetTouch(FindMyFingerId()).position;
+                        Vector3 lastPos = Input.GetTouch(FindMyFingerIndex()).position;
 
                         temp = lastPos - lastTouchPosition;
                         if (temp.x > 1 || temp.x < -1)
@@ -355,7 +355,7 @@ public class SingleJoyStickController : MonoBehaviour
     /// Maps the stored finger id to its current index in the touch list, since indices can shift
     /// between frames.
     /// </summary>
-    int FindMyFingerId()
+    int FindMyFingerIndex()
     {
         int fingerCount = Input.touchCount;
 
