@@ -102,7 +102,7 @@ public class SingleJoyStickController : MonoBehaviour
     float lastVal;
     Vector3 lastTouchPosition;
     bool isMouseDown;
-    Vector3 temp;
+    Vector3 touchDelta;
     void Update()
     {
         // Tutorial flags zero the blocked axes of the drag vector before any movement uses it.
@@ -224,12 +224,12 @@ public class SingleJoyStickController : MonoBehaviour
 
             if (isMouseDown && !isJoystickTouch && DragVector.magnitude == 0)
             {
-                temp = Input.mousePosition - lastTouchPosition;
+                touchDelta = Input.mousePosition - lastTouchPosition;
                 // Movement of one pixel or less keeps the previous drag vector, so the turret
                 // keeps turning while the finger rests.
-                if (temp.x > 1 || temp.x < -1)
+                if (touchDelta.x > 1 || touchDelta.x < -1)
                 {
-                    dragTouchVector = Input.mousePosition - lastTouchPosition;
+                    dragTouchVector = touchDelta;
                 }
 
                 lastTouchPosition = Input.mousePosition;
@@ -294,10 +294,10 @@ public class SingleJoyStickController : MonoBehaviour
                         // fail.
                         Vector3 lastPos = Input.GetTouch(FindMyFingerIndex()).position;
 
-                        temp = lastPos - lastTouchPosition;
-                        if (temp.x > 1 || temp.x < -1)
+                        touchDelta = lastPos - lastTouchPosition;
+                        if (touchDelta.x > 1 || touchDelta.x < -1)
                         {
-                            dragTouchVector = lastPos - lastTouchPosition;
+                            dragTouchVector = touchDelta;
 
                         }
                         lastTouchPosition = lastPos;
