@@ -153,26 +153,26 @@ public class SingleJoyStickController : MonoBehaviour
 
 
             // front axis
-            float tankYRotation = 1f;
+            float polarity = 1f;
             float turretYRotation = turret.transform.localRotation.eulerAngles.y;
             turretYRotation = Constants.WrapAngle(turretYRotation);
             // With the turret facing backward (between 90 and 270 degrees) controls are inverted
             // through Polarity so pushing forward follows the turret's view.
             if (turretYRotation > 90 && turretYRotation < 270)
             {
-                tankYRotation = -1;
+                polarity = -1;
                 Tank.Polarity = -1f;
             }
             else
             {
-                tankYRotation = 1;
+                polarity = 1;
                 Tank.Polarity = 1f;
             }
             // Forward/back needs more than 0.3 of y; smaller pushes only pass the stick to
             // ControlChanged.
             if (DragVector.y > 0.3)
             {
-                if (tankYRotation > 0)
+                if (polarity > 0)
                 {
 
                     Tank.translate(DragVector);
@@ -184,7 +184,7 @@ public class SingleJoyStickController : MonoBehaviour
 
             if (DragVector.y < -0.3)
             {
-                if (tankYRotation < 0)
+                if (polarity < 0)
                 {
                     Tank.translate(DragVector);
                 }
