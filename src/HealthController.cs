@@ -250,8 +250,6 @@ public class HealthController : MonoBehaviour
         }
         const int minrand = -10;
         const int maxrand = 10;
-        const int minrand2 = -10;
-        const int maxrand2 = 10;
         // Only parts without a Rigidbody are launched, so a part is never given a second body.
         if (gun != null && gun.GetComponent<Rigidbody>() == null)
         {
@@ -259,14 +257,14 @@ public class HealthController : MonoBehaviour
             gun.AddComponent<BoxCollider>();
             // Horizontal impulse is random in -10..9 per axis (int Range excludes the max); the
             // set y is kept.
-            forceVectorGun.Set(Random.Range(minrand, maxrand), forceVectorGun.y, Random.Range(minrand2, maxrand2));
+            forceVectorGun.Set(Random.Range(minrand, maxrand), forceVectorGun.y, Random.Range(minrand, maxrand));
             gun.rigidbody.AddForce(forceVectorGun, ForceMode.Impulse);
         }
         if (turret != null && turret.GetComponent<Rigidbody>() == null)
         {
             turret.AddComponent<Rigidbody>();
             turret.AddComponent<BoxCollider>();
-            forceVectorTurret.Set(Random.Range(minrand, maxrand), forceVectorTurret.y, Random.Range(minrand2, maxrand2));
+            forceVectorTurret.Set(Random.Range(minrand, maxrand), forceVectorTurret.y, Random.Range(minrand, maxrand));
             turret.rigidbody.AddForce(forceVectorTurret, ForceMode.Impulse);
         }
 
