@@ -198,8 +198,7 @@ public class HealthController : MonoBehaviour
         {
             // The AI child and the NavMeshAgent are removed so the wreck stops moving and acting.
             Destroy(transform.FindChild("AIController").gameObject);
-            NavMeshAgent n = GetComponent<NavMeshAgent>();
-            Destroy(n);
+            Destroy(GetComponent<NavMeshAgent>());
         }
         for (int i = 0; i < toBlackenOnDeath.Length; i++)
         {
