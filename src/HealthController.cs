@@ -220,7 +220,7 @@ public class HealthController : MonoBehaviour
 
             if (tankController.TankTurret != null)
             {
-                GetComponent<TankController>().TankTurret.collider.enabled = false;
+                tankController.TankTurret.collider.enabled = false;
             }
             ParticleSystem[] particles = GetComponentsInChildren<ParticleSystem>();
             foreach (var particle in particles)
