@@ -2,7 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The jobs through the example's scene, frame by frame, then the rules they rest on.
+// The controls, damage, death and health bar through the example's scene, frame by frame, then
+// the rules they rest on.
 public class GameTests
 {
     static GameObject Unit(Game game, string name) => game.units.First(u => u.name == name);
